@@ -2424,10 +2424,10 @@ namespace SQLDecryptor {
                   if (i + 2 < tokens.Length) {
                     if (tokens[i + 1] == ".") {
                       tokenIn = string.Format("{0}{1}{2}", tokenIn, tokens[i + 1], tokens[i + 2]);
+                      // The counter moves past the two tokens that were merged into tokenIn. Without
+                      // this step the "." and the view name would be written a second time.
+                      i += 2; // increment token counter past sys.
                     }
-                    // The counter moves past the two tokens that were merged into tokenIn. Without
-                    // this step the "." and the view name would be written a second time.
-                    i += 2; // increment token counter past sys.
                   }
                 }
 
@@ -2539,7 +2539,7 @@ namespace SQLDecryptor {
       }
 
       // Write the end of the RTF code.
-      rtfEnd = Encoding.ASCII.GetBytes(string.Format(@"\par\cf0\par}"));
+      rtfEnd = Encoding.ASCII.GetBytes(string.Format(@"\par\cf0\par}}"));
       // \cf0 returns to the default colour, and the final brace closes the group opened by
       // "{\rtf1" in the header.
       memStream.Write(rtfEnd, 0, rtfEnd.Length);

@@ -120,7 +120,7 @@ namespace SQLDecryptor.Helpers
 
         private static void WriteFlatFileEntry(Exception e, EventLogEntryType entryType)
         {
-            string[] sFilePath = _filePath.Split('\\');
+            string[] sFilePath = _filePath.Split(Path.DirectorySeparatorChar);
             string sPath = string.Empty;
 
             System.IO.StreamWriter oLogFile = null;

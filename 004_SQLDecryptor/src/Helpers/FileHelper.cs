@@ -126,9 +126,9 @@ namespace SQLDecryptor.Helpers
 			{
 				string execDir = System.Windows.Forms.Application.ExecutablePath;
 
-				string[] filePath = execDir.Split('\\');
+				string[] filePath = execDir.Split(Path.DirectorySeparatorChar);
 
-				return execDir.Replace("\\" + filePath[filePath.GetUpperBound(0)], "");
+				return execDir.Replace(Path.DirectorySeparatorChar + filePath[filePath.GetUpperBound(0)], "");
 			}
 		}
 		#endregion
