@@ -18,8 +18,6 @@ namespace SQLDecryptor
     public partial class MainForm : Form
     {
         #region Private members
-        private delegate void ServerObjectHandler(ServerObject so);
-
         private event DecryptionEventHandler _onDecryptionRequested;
 
         private TabHelper _tabHelper;
@@ -62,30 +60,21 @@ namespace SQLDecryptor
             _infoTextHelper.ShowWelcomeInfo();
             _statusBarHelper.SetReadyMode();
             _statusBarHelper.HidePageCount();
-
-            Thread loadThread = new Thread(new ThreadStart(ReconnectSavedServers));
-            loadThread.IsBackground = true;
-            loadThread.Start();
         }
 
         /// <summary>
-        /// Reconnects each server of the server file; one that cannot be reached comes back marked
-        /// with its error.
+        /// Reconnects each server of the server file once the window shows; one that cannot be
+        /// reached comes back marked with its error.
         /// </summary>
-        private void ReconnectSavedServers()
+        private void MainForm_Shown(object sender, EventArgs e)
         {
             foreach (ServerObject saved in SerializationHelper.DeserializeServers())
             {
-                this.Invoke(new ServerObjectHandler(ShowLoadingServer), new object[] { saved });
-                ServerObject so = new AddServerHelper().ReconnectServer(saved);
-                this.Invoke(new ServerObjectHandler(AddServer), new object[] { so });
+                _infoTextHelper.ShowLoadingServerInfo(saved.InstanceName);
+                rtbInfo.Refresh();
+                AddServer(new AddServerHelper().ReconnectServer(saved));
             }
-            this.Invoke(new MethodInvoker(_infoTextHelper.ShowWelcomeInfo));
-        }
-
-        private void ShowLoadingServer(ServerObject so)
-        {
-            _infoTextHelper.ShowLoadingServerInfo(so.InstanceName);
+            _infoTextHelper.ShowWelcomeInfo();
         }
 
         private void AddServer(ServerObject so)
