@@ -51,7 +51,7 @@ namespace Tests
         {
             foreach (string batch in Regex.Split(File.ReadAllText(Path.Combine(SeedFolder, file)), @"^\s*GO\s*$", RegexOptions.Multiline))
             {
-                if (batch.Contains("[" + objectName + "]") && batch.Trim().StartsWith("CREATE ") && !batch.Contains("CREATE TABLE"))
+                if (batch.Trim().StartsWith("CREATE ") && batch.Contains("[" + objectName + "]"))
                     return batch.Trim();
             }
             throw new ArgumentException(objectName);

@@ -32,9 +32,10 @@ namespace ControlsExample
 
             _panel.BorderColor = Color.Red;
             _panel.SetBounds(10, 10, 250, 130);
-            _panel.Controls.Add(new Label());
-            _panel.Controls[0].Text = "CustomPanel with a red border";
-            _panel.Controls[0].SetBounds(10, 10, 220, 20);
+            Label label = new Label();
+            label.Text = "CustomPanel with a red border";
+            label.SetBounds(10, 10, 220, 20);
+            _panel.Controls.Add(label);
 
             _tabControl.BackColor = Color.LightSteelBlue;
             _tabControl.SetBounds(10, 150, 250, 130);
