@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data.SqlClient;
 
 namespace SDecryptHT.Objects
@@ -9,24 +8,16 @@ namespace SDecryptHT.Objects
     /// are the databases that Connect loads.
     /// </summary>
     public class ServerObject
-        : IDecryptObject, IInfoObject
+        : RootObject
     {
         #region Private members
         private string _instanceName = null;
         private string _userName = null;
         private string _password = null;
-        private string _objectName = null;
-        private string _objectID = null;
-        private Enums.DecryptObjectType _objectType;
         private string _sqlVersion = null;
         private Enums.SqlVersionType _sqlVersionType;
-        private Boolean _userHasAccess = false;
         private int _connectionTimeout = 15;
         private DataConnection _dataConnection = null;
-        private List<IDecryptObject> _children = null;
-        private Enums.InfoObjectType _infoObjectType;
-        private String _message = null;
-        private String _hyperlink = null;
 
         private event EventHandler _onServerConnected;
         private event ExceptionEventHandler _onServerException;
@@ -40,7 +31,6 @@ namespace SDecryptHT.Objects
             this.Password = password;
             this.ObjectName = instanceName;
             this.ObjectType = Enums.DecryptObjectType.Server;
-            this.Children = new List<IDecryptObject>();
         }
         #endregion
 
@@ -137,21 +127,6 @@ namespace SDecryptHT.Objects
             get { return this._password; }
             set { this._password = value; }
         }
-        public String ObjectName
-        {
-            get { return this._objectName; }
-            set { this._objectName = value; }
-        }
-        public String ObjectID
-        {
-            get { return this._objectID; }
-            set { this._objectID = value; }
-        }
-        public Enums.DecryptObjectType ObjectType
-        {
-            get { return this._objectType; }
-            set { this._objectType = value; }
-        }
         /// <summary>
         /// The version the server reported when the connection was opened.
         /// </summary>
@@ -165,11 +140,6 @@ namespace SDecryptHT.Objects
             get { return this._sqlVersionType; }
             set { this._sqlVersionType = value; }
         }
-        public Boolean UserHasAccess
-        {
-            get { return this._userHasAccess; }
-            set { this._userHasAccess = value; }
-        }
         /// <summary>
         /// Seconds to wait for the connection to open.
         /// </summary>
@@ -181,34 +151,6 @@ namespace SDecryptHT.Objects
         public DataConnection DataConnection
         {
             get { return this._dataConnection; }
-        }
-        /// <summary>
-        /// The server is the top of the tree and has no parent.
-        /// </summary>
-        public IDecryptObject ParentObject
-        {
-            get { return null; }
-            set { ; }
-        }
-        public List<IDecryptObject> Children
-        {
-            get { return this._children; }
-            set { this._children = value; }
-        }
-        public Enums.InfoObjectType InformationType
-        {
-            get { return this._infoObjectType; }
-            set { this._infoObjectType = value; }
-        }
-        public String Message
-        {
-            get { return this._message; }
-            set { this._message = value; }
-        }
-        public String Hyperlink
-        {
-            get { return this._hyperlink; }
-            set { this._hyperlink = value; }
         }
         #endregion
     }
