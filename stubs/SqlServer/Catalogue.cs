@@ -253,7 +253,7 @@ namespace SqlServerStub
 
                 if ((match = CreateOrAlterObject.Match(shape)).Success && match.Groups[1].Value.ToUpper() == "ALTER")
                 {
-                    AlterObject(session, sql.Trim(), match);
+                    AlterObject(session, sql.Trim(), shape, match);
                     return null;
                 }
             }
@@ -334,7 +334,7 @@ namespace SqlServerStub
         /// Stores the new text of an altered object as SQL Server keeps it, beginning with CREATE;
         /// inside a transaction the old text is kept for the rollback.
         /// </summary>
-        private void AlterObject(Session session, string statement, Match match)
+        private void AlterObject(Session session, string statement, string shape, Match match)
         {
             Database database = FindDatabase(session.Database);
             string name = Unquote(match.Groups[3].Value);
@@ -343,7 +343,7 @@ namespace SqlServerStub
             bool sameKind = obj != null && (kind == "FUNCTION" ? Array.IndexOf(new string[] { "FN", "IF", "TF" }, obj.XType) >= 0 : obj.XType == GetXType(kind, ""));
             if (!sameKind)
                 throw new SqlErrorException(15151, 16, "Cannot find the object '" + name + "', because it does not exist or you do not have permission.");
-            if (GetXType(kind, Regex.Replace(statement, @"\s+", " ")) != obj.XType)
+            if (GetXType(kind, shape) != obj.XType)
                 throw new SqlErrorException(2010, 16, "Cannot perform alter on '" + name + "' because it is an incompatible object type.");
 
             if (session.InTransaction && !session.Undo.ContainsKey(obj))
