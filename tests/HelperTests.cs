@@ -4,6 +4,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using SDecryptHT.Enums;
@@ -16,6 +20,18 @@ namespace Tests
 {
     public class HelperTests
     {
+        /// <summary>
+        /// The data of a server as the server file held it under the fixed all-zero key alone.
+        /// </summary>
+        private static string FixedKeyData(string data)
+        {
+            Rijndael rijndael = Rijndael.Create();
+            rijndael.Key = new byte[32];
+            rijndael.IV = new byte[16];
+            byte[] plain = Encoding.Unicode.GetBytes(data);
+            return Convert.ToBase64String(rijndael.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
+        }
+
         [Fact]
         public void SerializationHelperReadsBackTheSavedServers()
         {
@@ -32,6 +48,19 @@ namespace Tests
             Assert.Equal("p|w", servers[0].Password);
             Assert.Equal("second", servers[1].ObjectName);
             Assert.Equal(SqlVersionType.Enterprise, servers[1].SqlVersionType);
+            string serverFile = Path.Combine(FileHelper.ExecutablePath, "SqlDecryptor.sdf");
+            Assert.DoesNotContain(FixedKeyData("first,1433|sa|p|w"), File.ReadAllText(serverFile));
+
+            // A file saved under the fixed key alone is still read.
+            Type serializedServer = typeof(SerializationHelper).GetNestedType("SerializedServer", BindingFlags.NonPublic);
+            object saved = Activator.CreateInstance(serializedServer);
+            serializedServer.GetField("InstanceName").SetValue(saved, "old");
+            serializedServer.GetField("Data").SetValue(saved, FixedKeyData("old|sa|pw"));
+            Array savedServers = Array.CreateInstance(serializedServer, 1);
+            savedServers.SetValue(saved, 0);
+            using (FileStream stream = File.Create(serverFile))
+                new BinaryFormatter().Serialize(stream, savedServers);
+            Assert.Equal("pw", SerializationHelper.DeserializeServers()[0].Password);
         }
 
         [Fact]

@@ -120,6 +120,9 @@ namespace SQLDecryptor {
       this.SQLPinkwords.TrimToSize();
       this.SQLPinkwords = null;
 
+      // The finalizer would call this a second time on the released lists.
+      GC.SuppressFinalize(this);
+
     }
 
 
@@ -682,7 +685,7 @@ namespace SQLDecryptor {
                        "databaseproperty",
                        "databasepropertyex",
                        "db_id",
-                       "db_name file_id",
+                       "file_id",
                        "file_name",
                        "filegroup_id",
                        "filegroup_name",
@@ -966,9 +969,10 @@ namespace SQLDecryptor {
 
       // Load dark red words into the SQLDarkRedwords ArrayList.
       this.SQLDarkRedwords.AddRange(
-        new string[1267] {"sp_activedirectory_obj",
+        new string[1269] {"sp_activedirectory_obj",
                            "sp_activedirectory_scp",
-                           "sp_column_privileges sp_special_columns",
+                           "sp_column_privileges",
+                           "sp_special_columns",
                            "sp_columns",
                            "sp_sproc_columns",
                            "sp_databases",
@@ -1405,7 +1409,8 @@ namespace SQLDecryptor {
                            "sp_updatestats",
                            "sp_getbindtoken",
                            "sp_validname",
-                           "sp_help sp_who",
+                           "sp_help",
+                           "sp_who",
                            "sp_dropwebtask",
                            "sp_makewebtask",
                            "sp_enumcodepages",
@@ -2338,24 +2343,24 @@ namespace SQLDecryptor {
                 // endings, each line keeps its trailing carriage return after the split on '\n'.
                 if (tokens[i + 2].Replace("\r", "") == "-") {
 
-                  // The comment text is taken from the first "--" anywhere in the line, not from
-                  // the current token. Everything from there to the end of the line goes out as
-                  // one green run.
-                  int cp = textLine.IndexOf("--");
-                  if (cp > -1) {
+                  // The comment text is taken from the "--" at the current token, whose position in
+                  // the line is the length of the tokens before it. Everything from there to the
+                  // end of the line goes out as one green run.
+                  int cp = String.Join("", tokens, 0, i).Length;
+                  if (textLine.IndexOf("--", cp) == cp) {
                     // The whole rest of the line becomes a single token, so no keyword colouring
                     // happens inside the comment. The break below then skips the remaining tokens
                     // of this line. The line break is still written after the loop.
                     debugSelectedText = textLine.Substring(cp, textLine.Length - cp);
 
                     // highlight the comment
-                    tokenIn = HighlightPortion(debugSelectedText, Color.ForestGreen);
+                    tokenIn = HighlightPortion(debugSelectedText.Replace(@"\", @"\\").Replace("{", @"\{").Replace("}", @"\}"),
+                                               Color.ForestGreen);
 
                     // Write the comment
-                    byte[] fortyTwo = Encoding.ASCII.GetBytes(tokenIn);
-                    // The comment text is not brace-escaped here, unlike the normal token path at
-                    // the end of the loop. The comment is written straight to the stream and the
-                    // loop is left before that escaping runs.
+                    byte[] fortyTwo = Encoding.ASCII.GetBytes(EscapeUnicode(tokenIn));
+                    // The comment text is escaped above, because it is written straight to the
+                    // stream and the loop is left before the escaping at its end runs.
                     memStream.Write(fortyTwo, 0, fortyTwo.Length);
                     fortyTwo = null;
 
@@ -2395,10 +2400,11 @@ namespace SQLDecryptor {
                 // string. 'it"s' stays one string, and so does "a'b".
                 if (tokenIn.StartsWith("'")) isDoubleQuote = 0; else isDoubleQuote = 1;
               }
-              // Only a bare quote token counts towards isQuote. A token such as "'abc" or "abc'"
-              // longer than one character does not change the count. Those longer forms are
-              // handled by the else branch in the closing logic.
-              if (tokenIn.Length == 1) {
+              // Only a bare quote token inside a string counts towards isQuote, so a quote in a
+              // [bracketed] name does not. A token such as "'abc" or "abc'" longer than one
+              // character does not change the count. Those longer forms are handled by the else
+              // branch in the closing logic.
+              if (tokenIn.Length == 1 && isString) {
                 isQuote++;
               }
             }
@@ -2520,9 +2526,8 @@ namespace SQLDecryptor {
 
           // write highlighted token to stream
           tokenIn = tokenIn.Replace("{", @"\{").Replace("}", @"\}");
-          // Encoding.ASCII replaces each character outside 0–127 with "?". Non-ASCII text in the
-          // script is written as question marks rather than as RTF escapes.
-          highlightedTextBytes = Encoding.ASCII.GetBytes(tokenIn);
+          // Characters outside 0–127 become RTF \u escapes first, so Encoding.ASCII loses none.
+          highlightedTextBytes = Encoding.ASCII.GetBytes(EscapeUnicode(tokenIn));
           memStream.Write(highlightedTextBytes, 0, highlightedTextBytes.Length);
           highlightedTextBytes = null;
         }
@@ -2617,6 +2622,24 @@ namespace SQLDecryptor {
       }
 
     } //HighlightPortion
+
+
+    /// <summary>
+    /// Writes each character outside ASCII as an RTF \u escape with "?" for readers without
+    /// Unicode, as the \uc1 in the header declares.
+    /// </summary>
+    private static string EscapeUnicode(string text) {
+
+      StringBuilder escaped = new StringBuilder();
+      foreach (char c in text) {
+        if (c > 127)
+          escaped.Append(@"\u" + (short)c + "?");
+        else
+          escaped.Append(c);
+      }
+      return escaped.ToString();
+
+    } //EscapeUnicode
 
     #endregion
   }

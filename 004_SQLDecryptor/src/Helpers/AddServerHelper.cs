@@ -251,8 +251,10 @@ namespace SQLDecryptor.Helpers
             addSeverArgs.ServerObject = _so;
 
             // We're done working
-            if (!_isAborted && _onServerException != null)
-                _onServerException(sender, addSeverArgs);
+            // The handler is copied first, because Abort may clear the field at any moment.
+            AddServerEventHandler onServerException = _onServerException;
+            if (!_isAborted && onServerException != null)
+                onServerException(sender, addSeverArgs);
             
             // IsWorking turns false whether or not any handler ran.
             IsWorking = false;
@@ -265,8 +267,10 @@ namespace SQLDecryptor.Helpers
         private void AfterServerConnected(object addSeverArgs)
         {
             // Fire the OnConnected event
-            if (!_isAborted && _onServerConnected != null)
-                _onServerConnected(null, addSeverArgs as AddServerEventArgs);
+            // The handler is copied first, because Abort may clear the field at any moment.
+            AddServerEventHandler onServerConnected = _onServerConnected;
+            if (!_isAborted && onServerConnected != null)
+                onServerConnected(null, addSeverArgs as AddServerEventArgs);
 
             // We're done working 
             IsWorking = false;

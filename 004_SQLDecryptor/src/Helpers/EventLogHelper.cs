@@ -18,8 +18,6 @@ namespace SQLDecryptor.Helpers
         }
 
         private static string EventLogName = Constants.EventLogName;
-        private static EventLogType _eventLogType = EventLogType.Event_Log;
-        private static bool _enabled = true;
         private static string _filePath = System.Windows.Forms.Application.ExecutablePath;
 
         #endregion
@@ -31,18 +29,19 @@ namespace SQLDecryptor.Helpers
         #region Properties
 
         /// <summary>
-        /// Sets the type of method that should be used for logging to.
+        /// Sets the type of method that should be used for logging to. It is the configuration's
+        /// setting, which LogException reads.
         /// </summary>
         public static EventLogType LogType
         {
-            get { return _eventLogType; }
-            set { _eventLogType = value; }
+            get { return ConfigurationHelper.EventLogType; }
+            set { ConfigurationHelper.EventLogType = value; }
         }
 
         public static bool Enabled
         {
-            get { return _enabled; }
-            set { _enabled = value; }
+            get { return ConfigurationHelper.EnableLogging; }
+            set { ConfigurationHelper.EnableLogging = value; }
         }
 
         /// <summary>

@@ -128,7 +128,7 @@ namespace SQLDecryptor.Helpers
 
 				string[] filePath = execDir.Split(Path.DirectorySeparatorChar);
 
-				return execDir.Replace(Path.DirectorySeparatorChar + filePath[filePath.GetUpperBound(0)], "");
+				return execDir.Substring(0, execDir.Length - filePath[filePath.GetUpperBound(0)].Length - 1);
 			}
 		}
 		#endregion
@@ -142,7 +142,7 @@ namespace SQLDecryptor.Helpers
 		{
 			string[] fp = filePath.Split('\\');
 
-			return filePath.Replace("\\" + fp[fp.GetUpperBound(0)], "");
+			return fp.Length == 1 ? filePath : filePath.Substring(0, filePath.Length - fp[fp.GetUpperBound(0)].Length - 1);
 		}
 
 		/// <summary>

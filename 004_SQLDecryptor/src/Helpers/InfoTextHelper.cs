@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using SDecryptHT.Enums;
 using SDecryptHT;
@@ -34,6 +35,7 @@ namespace SQLDecryptor.Helpers
 
         public void ShowInfoObject(IInfoObject infoObject)
         {
+            Image previousImage = _pictureBox.Image;
             switch (infoObject.InformationType)
             {
                 case InfoObjectType.Critical:
@@ -45,7 +47,8 @@ namespace SQLDecryptor.Helpers
 
                 case InfoObjectType.Normal:
                 {
-                    // Do nothing...                      
+                    // A normal message shows no icon
+                    _pictureBox.Image = null;
                     break;
                 }
 
@@ -56,6 +59,10 @@ namespace SQLDecryptor.Helpers
                     break;
                 }
             }// Switch
+
+            // The icon replaced is released
+            if (previousImage != null && previousImage != _pictureBox.Image)
+                previousImage.Dispose();
 
             // Set the message and hyperlink, if necessary
             if(!String.IsNullOrEmpty(infoObject.Message))
@@ -73,7 +80,10 @@ namespace SQLDecryptor.Helpers
 
         public void ShowGenericException(Exception ex)
         {
+            Image previousImage = _pictureBox.Image;
             _pictureBox.Image = SQLDecryptor.Properties.Resources.Error16.ToBitmap();
+            if (previousImage != null)
+                previousImage.Dispose();
             _richTextBox.Text = ex.Message;
         }//ShowGenericException
     }//InfoTextHelper

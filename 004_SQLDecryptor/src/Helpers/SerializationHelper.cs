@@ -151,12 +151,23 @@ namespace SQLDecryptor.Helpers
             cs.Write(inputByteArray, 0, inputByteArray.Length);
             cs.Close();
 
-            return Convert.ToBase64String(ms.ToArray());
+            // The fixed key above protects nothing by itself; the result is protected with the
+            // current user's key.
+            return Convert.ToBase64String(ProtectedData.Protect(ms.ToArray(), null, DataProtectionScope.CurrentUser));
         }
 
         private static string DecryptObject(string encryptedData)
         {
             byte[] inputByteArray = Convert.FromBase64String(encryptedData);
+            try
+            {
+                inputByteArray = ProtectedData.Unprotect(inputByteArray, null, DataProtectionScope.CurrentUser);
+            }
+            catch (CryptographicException)
+            {
+                // A server file saved before the user's key was used holds the data under the
+                // fixed key alone; it is read as it is and protected at the next save.
+            }
 
             MemoryStream ms = new MemoryStream();
             Rijndael rijndael = Rijndael.Create();

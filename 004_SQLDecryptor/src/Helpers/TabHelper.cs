@@ -177,8 +177,9 @@ namespace SQLDecryptor.Helpers
 
         /// <summary>
         /// addNewTab true appends a tab; otherwise newIndex -1 replaces the selected tab in place,
-        /// and any other value refreshes or reuses the tab at that index. Objects with null or
-        /// empty DecryptedText are ignored entirely, so no tab changes.
+        /// or adds a tab when none is selected, and any other value refreshes or reuses the tab at
+        /// that index. Objects with null or empty DecryptedText are ignored entirely, so no tab
+        /// changes.
         /// </summary>
         private void ProcessItem(bool addNewTab, EncryptedObject encObj, int newIndex)
         {
@@ -197,10 +198,11 @@ namespace SQLDecryptor.Helpers
                     {
                         vsTabItem = BuildNewTab(encObj);
 
-                        // Assumes a tab is selected; with none selected IndexOf gives -1 and the
-                        // indexer assignment fails.
                         int currIndex = _tabControl.TabItems.IndexOf(_tabControl.SelectedTab);
-                        _tabControl.TabItems[currIndex] = vsTabItem;
+                        if (currIndex >= 0)
+                            _tabControl.TabItems[currIndex] = vsTabItem;
+                        else
+                            _tabControl.TabItems.Add(vsTabItem);
                         _tabControl.SelectedTab = vsTabItem;
                     }
                     else
