@@ -39,8 +39,10 @@ namespace SDecryptControls
         {
             e.Graphics.Clear(this.BackColor);
 
-            System.Drawing.Pen borderPen = new System.Drawing.Pen(new System.Drawing.SolidBrush(_borderColor));
-            e.Graphics.DrawRectangle(borderPen, 0, 0, this.Width - 1, this.Height - 1);
+            using (System.Drawing.Pen borderPen = new System.Drawing.Pen(_borderColor))
+            {
+                e.Graphics.DrawRectangle(borderPen, 0, 0, this.Width - 1, this.Height - 1);
+            }
 
             base.OnPaint(e);
         }

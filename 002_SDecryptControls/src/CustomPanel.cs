@@ -54,8 +54,10 @@ namespace SDecryptControls
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            System.Drawing.Pen borderPen = new System.Drawing.Pen(new System.Drawing.SolidBrush(_borderColor));
-            e.Graphics.DrawRectangle(borderPen, 0, 0, this.Width-1, this.Height-1);
+            using (System.Drawing.Pen borderPen = new System.Drawing.Pen(_borderColor))
+            {
+                e.Graphics.DrawRectangle(borderPen, 0, 0, this.Width-1, this.Height-1);
+            }
         }
     }
 }

@@ -184,11 +184,12 @@ namespace SDecryptControls
 
             // Send the message to associate ToolTip
             IntPtr pInfo = Marshal.AllocHGlobal( Marshal.SizeOf( info ) );
-            // The string marshalled into this block is copied by the tooltip on TTM_ADDTOOL before
-            // the memory is freed.
-            Marshal.StructureToPtr( info, pInfo, true );
+            // The block is fresh, so it holds no old structure to free. The string marshalled into
+            // it is copied by the tooltip on TTM_ADDTOOL, then released with the block.
+            Marshal.StructureToPtr( info, pInfo, false );
             SendMessage( m_tool.Handle, TTM_ADDTOOL, 0, pInfo );
             info = (TOOLINFO)Marshal.PtrToStructure( pInfo, typeof( TOOLINFO ) );
+            Marshal.DestroyStructure( pInfo, typeof( TOOLINFO ) );
             Marshal.FreeHGlobal( pInfo );
 
             // Set maximum width so newline characters respected

@@ -227,12 +227,13 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
 
     /// <summary>
     /// Dropping totalPages makes GetPageCount measure again, and the page table is rebuilt for the
-    /// new text. base.OnTextChanged is not called, so TextChanged handlers are not raised.
+    /// new text before TextChanged handlers are raised.
     /// </summary>
     protected override void OnTextChanged(EventArgs e)
     {
         totalPages = 0;
         PreloadPageStruct();
+        base.OnTextChanged(e);
     }
 
     /// <summary>
@@ -241,6 +242,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     protected override void OnGotFocus(EventArgs e)
     {
         SetInternalScrollPos();
+        base.OnGotFocus(e);
     } 
 
     public void SetInternalScrollPos()
@@ -314,14 +316,23 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         //--------------------
         PrintDocument pd = new PrintDocument();
         // The supplied document replaces the new one, so handlers are added to the caller's
-        // document; calling this again on the same document adds them again.
+        // document, and taken off again once it has printed.
         pd = pDocument;
         
         pd.BeginPrint += new PrintEventHandler(this.printDoc_BeginPrint);
         pd.PrintPage += new PrintPageEventHandler(this.printDoc_PrintPage);
         pd.EndPrint += new PrintEventHandler(this.printDoc_EndPrint);
 
-        pd.Print();
+        try
+        {
+            pd.Print();
+        }
+        finally
+        {
+            pd.BeginPrint -= new PrintEventHandler(this.printDoc_BeginPrint);
+            pd.PrintPage -= new PrintPageEventHandler(this.printDoc_PrintPage);
+            pd.EndPrint -= new PrintEventHandler(this.printDoc_EndPrint);
+        }
     }
 
     //--------------------
@@ -340,10 +351,14 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     //--------------------
     private void PrintPageHeader(PrintPageEventArgs e)
     {
-        // The header sits 5 units from the top-left corner, in a band 30 units tall; a new font is
-        // created for each page.
-        e.Graphics.DrawString(this.PageHeader, new System.Drawing.Font("Arial", 9, System.Drawing.FontStyle.Regular),
-          System.Drawing.Brushes.Black, new System.Drawing.RectangleF(5, 5, e.PageBounds.Right - 5, 30));   
+        // The header sits 5 units from the top-left corner, in a band 30 units tall; the font is
+        // made for each page and released after it.
+        using (System.Drawing.Font headerFont = new System.Drawing.Font("Arial", 9,
+                   System.Drawing.FontStyle.Regular))
+        {
+            e.Graphics.DrawString(this.PageHeader, headerFont,
+              System.Drawing.Brushes.Black, new System.Drawing.RectangleF(5, 5, e.PageBounds.Right - 5, 30));   
+        }
     }
 
     //--------------------
@@ -351,8 +366,10 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     //--------------------
     private void PrintPageFooter(PrintPageEventArgs e)
     {       
+        System.Drawing.Font footerFont = new System.Drawing.Font("Arial", 9, System.Drawing.FontStyle.Regular);
+
         // Print the footer
-        e.Graphics.DrawString("Printed on " + DateTime.Now.ToShortDateString(), new System.Drawing.Font("Arial", 9, System.Drawing.FontStyle.Regular),
+        e.Graphics.DrawString("Printed on " + DateTime.Now.ToShortDateString(), footerFont,
             System.Drawing.Brushes.Black, new System.Drawing.RectangleF(5, e.PageBounds.Bottom - 70,
             e.PageBounds.Right, 20));
 
@@ -380,10 +397,10 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
 
         // The page label is placed from the right edge by a rough width of 10 units per character
         // plus 70.
-        e.Graphics.DrawString(pageStr, new System.Drawing.Font("Arial", 9,
-            System.Drawing.FontStyle.Regular), System.Drawing.Brushes.Black,
+        e.Graphics.DrawString(pageStr, footerFont, System.Drawing.Brushes.Black,
             new System.Drawing.RectangleF(e.PageBounds.Right - (pageStr.Length * 10 + 70),
                 e.PageBounds.Bottom - 70, e.PageBounds.Right,20));
+        footerFont.Dispose();
     }
 
     //--------------------
@@ -584,9 +601,9 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                     break;
 
                 case PrintRange.Selection:
-                    // For a selection the end point is the selection length, not its end index, so
-                    // the count measures from character 0.
-                    endpoint = this.SelectionLength;
+                    // For a selection the count measures from its start to its end index.
+                    nTotalLen = this.SelectionStart;
+                    endpoint = this.SelectionStart + this.SelectionLength;
                     break;
 
                 default:
@@ -753,9 +770,9 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
             pStructALItem p;
 
             p = (pStructALItem)pStructAL[i];
-            // Because pages share an edge index, a position on a boundary matches the earlier page
-            // first.
-            if (charPos >= p.start && charPos <= p.end)
+            // Pages share an edge index, which is the first character of the later page; only the
+            // last page also holds its end.
+            if (charPos >= p.start && (charPos < p.end || i == this.pStructAL.Count - 1))
             {
                 ret = p.pageNum;
                 break;
@@ -770,6 +787,9 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     
     protected override void WndProc(ref System.Windows.Forms.Message m)
     {
+        // Every message reaches the base control first, so the page reported below is the one
+        // after the key press or scroll has moved the view.
+        base.WndProc(ref m);
 
         bool stcs = false;
 
@@ -817,13 +837,11 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                                 {
                                     this.currentPage =
                                         GetCurrentPage(
-                                        this.GetCharIndexFromPosition(new Point(0, this.Location.Y +
-                                        this.Height - 2)));
+                                        this.GetCharIndexFromPosition(new Point(0, this.Height - 2)));
                                 }
                                 // Invoke the event.
                                 i(currentPage, this.GetPageCount(),
-                                    this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0,
-                                    this.Location.Y + this.Height - 2))));
+                                    this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0, this.Height - 2))));
                             }
                             break;
                         case 33:  // PageUp was pressed.
@@ -850,13 +868,11 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                                 {
                                     this.currentPage =
                                         GetCurrentPage(
-                                            this.GetCharIndexFromPosition(new Point(0, this.Location.Y +
-                                            this.Height - 2)));
+                                            this.GetCharIndexFromPosition(new Point(0, this.Height - 2)));
                                 }
                                 // Invoke the event.
                                 i(currentPage, this.GetPageCount(),
-                                    this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0,
-                                    this.Location.Y + this.Height - 2))));
+                                    this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0, this.Height - 2))));
                             }
                             break;
                     }
@@ -864,8 +880,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                 }
                 break;
 
-            // WM_VSCROLL; the values are read before base.WndProc runs, so they show the state
-            // before this scroll is applied.
+            // WM_VSCROLL; the values are read after base.WndProc has applied this scroll.
             case 0x115:  // System-message for vertical scroll
 
                 // If there is a function installed for OnPageScroll, call it.
@@ -890,13 +905,11 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                     {
                         this.currentPage =
                             GetCurrentPage(
-                                this.GetCharIndexFromPosition(new Point(0, this.Location.Y +
-                                this.Height - 2)));
+                                this.GetCharIndexFromPosition(new Point(0, this.Height - 2)));
                     }
                     // Invoke the event.
                     i(currentPage, this.GetPageCount(),
-                      this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0,
-                      this.Location.Y + this.Height - 2))));
+                      this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0, this.Height - 2))));
                 }
                 break;
 
@@ -929,7 +942,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                     // 0x0008 MK_CONTROL Set when the CTRL key is down.
                     // 0x0010 MK_MBUTTON Set when the middle mouse button is down.
 
-                    int fwd = (int)(m.LParam.ToInt32() & 0xFFFF) >> 16;
+                    int fwd = (short)(m.WParam.ToInt64() >> 16);
                     
                     // The value stored and compared here comes from the line above, not from the
                     // scroll bar position.
@@ -945,13 +958,11 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                     {
                         this.currentPage =
                             GetCurrentPage(
-                                this.GetCharIndexFromPosition(new Point(0, this.Location.Y +
-                                this.Height - 2)));
+                                this.GetCharIndexFromPosition(new Point(0, this.Height - 2)));
                     }
                     // Invoke the event.
                     i(currentPage, this.GetPageCount(),
-                      this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0,
-                      this.Location.Y + this.Height - 2))));
+                      this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0, this.Height - 2))));
                 }
                 break;
         }
@@ -970,9 +981,6 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                     this.GetCharIndexFromPosition(caretPos)));
             }
         }
-        // Every message still reaches the base control, so scrolling and key handling stay
-        // unchanged.
-        base.WndProc(ref m);
     }
 
     #endregion

@@ -108,6 +108,7 @@ namespace SDecryptControls
                                             f,
                                             new SizeF(200, 10),
                                             _sf);
+            f.Dispose();
             // Add room for 2 X's
             size.Width += 10;
 
@@ -286,6 +287,11 @@ namespace SDecryptControls
                          textRect,
                          _sf); 
                          
+            // The bold font made for the selected tab is released; the others use this.Font.
+            if (index == selectedIndex)
+            {
+                f.Dispose();
+            }
 
             return Rect;
         }
@@ -618,9 +624,8 @@ namespace SDecryptControls
         #region Event Methods
         /// <summary>
         /// After a removal, selection returns to the removed tab's PreviousTab if that tab is still
-        /// present. Otherwise it goes to index 0. When the collection is empty, TabItems[0] is null
-        /// and the SelectedTab setter ignores null, so the old selection stays. The computed 'to'
-        /// is not used.
+        /// present. Otherwise it goes to index 0. When the collection is empty, no tab is selected.
+        /// The computed 'to' is not used.
         /// </summary>
         void TabItems_OnItemRemoved(object sender, VSTabItem vsTabItem)
         {
@@ -648,6 +653,11 @@ namespace SDecryptControls
                 if (this.TabItems.IndexOf(vsTabItem.PreviousTab) > -1)
                 {
                     this.SelectedTab = vsTabItem.PreviousTab;
+                }
+                else if (this.TabItems.Count == 0)
+                {
+                    // The setter ignores null, so the removed last tab is let go here.
+                    _selectedTab = null;
                 }
                 else
                 {
@@ -937,6 +947,12 @@ namespace SDecryptControls
                 {
                     checkTabHit = false;
 
+
+                    // The items of the last menu are released before it is built again.
+                    foreach (ToolStripItem oldItem in new ArrayList(_contextMenu.Items))
+                    {
+                        oldItem.Dispose();
+                    }
 
                     // The handler is removed before it is added so repeated clicks do not attach
                     // it twice, which would fire selection several times.
