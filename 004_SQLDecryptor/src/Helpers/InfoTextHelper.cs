@@ -35,34 +35,29 @@ namespace SQLDecryptor.Helpers
 
         public void ShowInfoObject(IInfoObject infoObject)
         {
-            Image previousImage = _pictureBox.Image;
             switch (infoObject.InformationType)
             {
                 case InfoObjectType.Critical:
                 {
                     // Set information text properties
-                    _pictureBox.Image = SQLDecryptor.Properties.Resources.Error16.ToBitmap();
+                    ReplaceImage(SQLDecryptor.Properties.Resources.Error16.ToBitmap());
                     break;
                 }
 
                 case InfoObjectType.Normal:
                 {
                     // A normal message shows no icon
-                    _pictureBox.Image = null;
+                    ReplaceImage(null);
                     break;
                 }
 
                 case InfoObjectType.Warning:
                 {
                     // Set information text properties
-                    _pictureBox.Image = SQLDecryptor.Properties.Resources.Warning16.ToBitmap();
+                    ReplaceImage(SQLDecryptor.Properties.Resources.Warning16.ToBitmap());
                     break;
                 }
             }// Switch
-
-            // The icon replaced is released
-            if (previousImage != null && previousImage != _pictureBox.Image)
-                previousImage.Dispose();
 
             // Set the message and hyperlink, if necessary
             if(!String.IsNullOrEmpty(infoObject.Message))
@@ -80,11 +75,19 @@ namespace SQLDecryptor.Helpers
 
         public void ShowGenericException(Exception ex)
         {
-            Image previousImage = _pictureBox.Image;
-            _pictureBox.Image = SQLDecryptor.Properties.Resources.Error16.ToBitmap();
-            if (previousImage != null)
-                previousImage.Dispose();
+            ReplaceImage(SQLDecryptor.Properties.Resources.Error16.ToBitmap());
             _richTextBox.Text = ex.Message;
         }//ShowGenericException
+
+        /// <summary>
+        /// Shows the icon given, or none, and releases the one it replaces.
+        /// </summary>
+        private void ReplaceImage(Image image)
+        {
+            Image previousImage = _pictureBox.Image;
+            _pictureBox.Image = image;
+            if (previousImage != null)
+                previousImage.Dispose();
+        }//ReplaceImage
     }//InfoTextHelper
 }//SQLDecryptor.Helpers
