@@ -158,24 +158,24 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     public delegate void PageScrollEventHandler(int currentPage, int totalPages, int lastVisibleLine);
 
     // Private PageScroll-Eventhandler:
-    private PageScrollEventHandler i;
+    private PageScrollEventHandler pageScrollHandler;
     /// <summary>
-    /// The private and public events share the delegate field i; WndProc checks i for null before
-    /// raising it.
+    /// The private and public events share the delegate field pageScrollHandler; WndProc checks it
+    /// for null before raising it.
     /// </summary>
     private event PageScrollEventHandler onPageScroll
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        add {i = (PageScrollEventHandler) Delegate.Combine(i, value);}
+        add {pageScrollHandler = (PageScrollEventHandler) Delegate.Combine(pageScrollHandler, value);}
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        remove {i = (PageScrollEventHandler) Delegate.Remove(i, value);}
+        remove {pageScrollHandler = (PageScrollEventHandler) Delegate.Remove(pageScrollHandler, value);}
     }
 
     // Public PageSrcoll-Eventhandler:
     public event PageScrollEventHandler OnPageScroll
     {
-        add { i += value; }
-        remove { i -= value; }
+        add { pageScrollHandler += value; }
+        remove { pageScrollHandler -= value; }
     }
 
     #endregion
@@ -314,10 +314,8 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         //--------------------
         // Print a document
         //--------------------
-        PrintDocument pd = new PrintDocument();
-        // The supplied document replaces the new one, so handlers are added to the caller's
-        // document, and taken off again once it has printed.
-        pd = pDocument;
+        // Handlers are added to the caller's document, and taken off again once it has printed.
+        PrintDocument pd = pDocument;
         
         pd.BeginPrint += new PrintEventHandler(this.printDoc_BeginPrint);
         pd.PrintPage += new PrintPageEventHandler(this.printDoc_PrintPage);
@@ -791,27 +789,27 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         // after the key press or scroll has moved the view.
         base.WndProc(ref m);
 
-        bool stcs = false;
+        bool caretMoved = false;
 
         switch (m.Msg)
         {
-            // WM_KEYDOWN; 37 to 40 are the arrow keys, 33 is Page Up and 34 is Page Down.
+            // WM_KEYDOWN.
             case 0x100:  // System-message for DOWN pressed
                 {
-                    switch (m.WParam.ToInt32())
+                    switch ((Keys)m.WParam.ToInt32())
                     {
-                        case 40:
-                        case 38:
-                        case 39:
-                        case 37:
+                        case Keys.Down:
+                        case Keys.Up:
+                        case Keys.Right:
+                        case Keys.Left:
                             // Cursorkeys are pressed. So we need to invoke OnPageScroll.
-                            stcs = true;
+                            caretMoved = true;
                             break;
 
-                        case 34:  // Pagedown was pressed.
+                        case Keys.PageDown:  // Pagedown was pressed.
 
-                            // If there is a function installed for i, call it.
-                            if (i != null)
+                            // If there is a function installed for OnPageScroll, call it.
+                            if (pageScrollHandler != null)
                             {
                                 STRUCT_SCROLLINFO ScrollInfo = new STRUCT_SCROLLINFO();
                                 const int SIF_POS = 0x4;
@@ -840,14 +838,14 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                                         this.GetCharIndexFromPosition(new Point(0, this.Height - 2)));
                                 }
                                 // Invoke the event.
-                                i(currentPage, this.GetPageCount(),
+                                pageScrollHandler(currentPage, this.GetPageCount(),
                                     this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0, this.Height - 2))));
                             }
                             break;
-                        case 33:  // PageUp was pressed.
+                        case Keys.PageUp:  // PageUp was pressed.
 
                             // If there is a function installed for OnPageScroll, call it.
-                            if (i != null)
+                            if (pageScrollHandler != null)
                             {
                                 STRUCT_SCROLLINFO ScrollInfo = new STRUCT_SCROLLINFO();
                                 const int SIF_POS = 0x4;
@@ -871,7 +869,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                                             this.GetCharIndexFromPosition(new Point(0, this.Height - 2)));
                                 }
                                 // Invoke the event.
-                                i(currentPage, this.GetPageCount(),
+                                pageScrollHandler(currentPage, this.GetPageCount(),
                                     this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0, this.Height - 2))));
                             }
                             break;
@@ -884,7 +882,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
             case 0x115:  // System-message for vertical scroll
 
                 // If there is a function installed for OnPageScroll, call it.
-                if (i != null)
+                if (pageScrollHandler != null)
                 {
                     STRUCT_SCROLLINFO ScrollInfo = new STRUCT_SCROLLINFO();
                     const int SIF_POS = 0x4;
@@ -908,7 +906,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                                 this.GetCharIndexFromPosition(new Point(0, this.Height - 2)));
                     }
                     // Invoke the event.
-                    i(currentPage, this.GetPageCount(),
+                    pageScrollHandler(currentPage, this.GetPageCount(),
                       this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0, this.Height - 2))));
                 }
                 break;
@@ -917,7 +915,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
             case 0x20A:  // System-message for ScrollWheel
 
                 // If there is a function installed for OnPageScroll, call it.
-                if (i != null)
+                if (pageScrollHandler != null)
                 {
                     STRUCT_SCROLLINFO ScrollInfo = new STRUCT_SCROLLINFO();
                     const int SIF_POS = 0x4;
@@ -961,15 +959,15 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
                                 this.GetCharIndexFromPosition(new Point(0, this.Height - 2)));
                     }
                     // Invoke the event.
-                    i(currentPage, this.GetPageCount(),
+                    pageScrollHandler(currentPage, this.GetPageCount(),
                       this.GetLineFromCharIndex(this.GetCharIndexFromPosition(new Point(0, this.Height - 2))));
                 }
                 break;
         }
 
-        if (stcs == true)
+        if (caretMoved == true)
         {
-            if (this.i != null)
+            if (this.pageScrollHandler != null)
             {
                 // If there is a function installed for OnPageScroll, call it.           
                 System.Drawing.Point caretPos = new Point(0, 0);
@@ -977,7 +975,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
 
                 this.currentPage = GetCaretPagePos();
                 // Invoke the event.
-                i(currentPage, this.GetPageCount(), this.GetLineFromCharIndex(
+                pageScrollHandler(currentPage, this.GetPageCount(), this.GetLineFromCharIndex(
                     this.GetCharIndexFromPosition(caretPos)));
             }
         }
