@@ -2289,18 +2289,15 @@ namespace SQLDecryptor {
       // so the output holds at least the header, one \par and the trailer.
       lines = text.Split('\n');
 
-      // Despite the name, this flag tracks being inside a [bracketed] identifier, not a comment.
-      // The same applies to the matching comment on the declaration. All four state flags are
-      // declared outside the line loop, so brackets, strings and block comments can span several
-      // lines.
-      bool isComment = false;   // inside [brackets]
+      // All four state flags are declared outside the line loop, so brackets, strings and block
+      // comments can span several lines.
+      bool isBracketed = false;   // inside [brackets]
       bool isString = false;    // quoted string
       bool isMultilineComment = false;  // multi-line comment
       // This counts bare quote tokens seen since the current string opened. It must reach 2, the
       // opening and the closing quote, before a bare quote can close the string.
-      int isQuote = 0;
+      int quoteCount = 0;
       string[] tokens = null;
-      string highlightedToken = "";
       string tokenIn = "";
       byte[] highlightedTextBytes = null;
       byte[] rtfBody = null;
@@ -2308,7 +2305,7 @@ namespace SQLDecryptor {
       // Holds 0 when the open string started with a single quote and 1 when it started with a
       // double quote.
       int isDoubleQuote = 0;
-      string debugSelectedText = "";
+      string commentText = "";
 
       // Row by row
       foreach (string textLine in lines) {
@@ -2346,23 +2343,23 @@ namespace SQLDecryptor {
                   // The comment text is taken from the "--" at the current token, whose position in
                   // the line is the length of the tokens before it. Everything from there to the
                   // end of the line goes out as one green run.
-                  int cp = String.Join("", tokens, 0, i).Length;
-                  if (textLine.IndexOf("--", cp) == cp) {
+                  int commentStart = String.Join("", tokens, 0, i).Length;
+                  if (textLine.IndexOf("--", commentStart) == commentStart) {
                     // The whole rest of the line becomes a single token, so no keyword colouring
                     // happens inside the comment. The break below then skips the remaining tokens
                     // of this line. The line break is still written after the loop.
-                    debugSelectedText = textLine.Substring(cp, textLine.Length - cp);
+                    commentText = textLine.Substring(commentStart, textLine.Length - commentStart);
 
                     // highlight the comment
-                    tokenIn = HighlightPortion(debugSelectedText.Replace(@"\", @"\\").Replace("{", @"\{").Replace("}", @"\}"),
+                    tokenIn = HighlightPortion(commentText.Replace(@"\", @"\\").Replace("{", @"\{").Replace("}", @"\}"),
                                                Color.ForestGreen);
 
                     // Write the comment
-                    byte[] fortyTwo = Encoding.ASCII.GetBytes(EscapeUnicode(tokenIn));
+                    byte[] commentBytes = Encoding.ASCII.GetBytes(EscapeUnicode(tokenIn));
                     // The comment text is escaped above, because it is written straight to the
                     // stream and the loop is left before the escaping at its end runs.
-                    memStream.Write(fortyTwo, 0, fortyTwo.Length);
-                    fortyTwo = null;
+                    memStream.Write(commentBytes, 0, commentBytes.Length);
+                    commentBytes = null;
 
                     // that's all folks!
                     break;
@@ -2394,18 +2391,18 @@ namespace SQLDecryptor {
             if (tokenIn.StartsWith("'") | tokenIn.StartsWith("\"")) {
               // A quote only opens a string when not already inside one and not inside [brackets].
               // A quote character within a bracketed name therefore does not start red text.
-              if (!isString && !isComment) {
+              if (!isString && !isBracketed) {
                 isString = true;
                 // The opening quote kind is remembered so that only the same kind can close the
                 // string. 'it"s' stays one string, and so does "a'b".
                 if (tokenIn.StartsWith("'")) isDoubleQuote = 0; else isDoubleQuote = 1;
               }
-              // Only a bare quote token inside a string counts towards isQuote, so a quote in a
+              // Only a bare quote token inside a string counts towards quoteCount, so a quote in a
               // [bracketed] name does not. A token such as "'abc" or "abc'" longer than one
               // character does not change the count. Those longer forms are handled by the else
               // branch in the closing logic.
               if (tokenIn.Length == 1 && isString) {
-                isQuote++;
+                quoteCount++;
               }
             }
 
@@ -2417,11 +2414,11 @@ namespace SQLDecryptor {
                 // A token starting with "[" enters bracket mode, and the same token is then
                 // coloured black in the bracket branch. A name such as [select] is therefore never
                 // matched against the keyword lists.
-                isComment = true;
+                isBracketed = true;
               }
 
               // Highlight the text if it's not in brackets
-              if (!isComment) {
+              if (!isBracketed) {
                 // Check the content of sys.
                 if (tokenIn.ToLower() == "sys") {
                   // This joins "sys", "." and the following name into one token, such as
@@ -2465,7 +2462,7 @@ namespace SQLDecryptor {
                 // Bracket mode ends on the token that ends with "]". That token is itself still
                 // coloured black here, together with the rest of the bracketed name.
                 if (tokenIn.EndsWith("]")) {
-                  isComment = false;
+                  isBracketed = false;
                 }
 
                 // Backslashes are doubled only inside brackets and strings, because RTF treats a
@@ -2480,19 +2477,19 @@ namespace SQLDecryptor {
               // Turn quotes off
               if (isString && tokenIn.EndsWith("'") | tokenIn.EndsWith("\"")) {
                 // A bare quote closes the string only after the opening quote has been counted,
-                // which requires isQuote > 1, and only if it matches the opening kind. For 'abc',
-                // the tokens are "'", "abc", "'". The first sets isQuote to 1, and the last brings
+                // which requires quoteCount > 1, and only if it matches the opening kind. For 'abc',
+                // the tokens are "'", "abc", "'". The first sets quoteCount to 1, and the last brings
                 // it to 2 and closes the string.
                 if (tokenIn.Length == 1) {
-                  if (isQuote > 1) {
+                  if (quoteCount > 1) {
                     if (tokenIn.EndsWith("'") & isDoubleQuote == 0) {
                       isString = false;
                       // The count is reset so the next string starts counting from zero.
-                      isQuote = 0;
+                      quoteCount = 0;
                     }
                     if (tokenIn.EndsWith(@"""") & isDoubleQuote == 1) {
                       isString = false;
-                      isQuote = 0;
+                      quoteCount = 0;
                     }
                   }
                 }
@@ -2533,7 +2530,7 @@ namespace SQLDecryptor {
         }
 
         // Write a line break
-        rtfBody = Encoding.ASCII.GetBytes(string.Format(@"\par "));
+        rtfBody = Encoding.ASCII.GetBytes(@"\par ");
         // One \par is written for each input line, including blank lines and lines that end in a
         // "--" comment, so the displayed line count matches the source.
         memStream.Write(rtfBody, 0, rtfBody.Length);
@@ -2544,7 +2541,7 @@ namespace SQLDecryptor {
       }
 
       // Write the end of the RTF code.
-      rtfEnd = Encoding.ASCII.GetBytes(string.Format(@"\par\cf0\par}}"));
+      rtfEnd = Encoding.ASCII.GetBytes(@"\par\cf0\par}");
       // \cf0 returns to the default colour, and the final brace closes the group opened by
       // "{\rtf1" in the header.
       memStream.Write(rtfEnd, 0, rtfEnd.Length);
