@@ -227,13 +227,13 @@ namespace SQLDecryptor.Helpers
             // connect.
             if (_onServerConnected != null)
             {
-                AddServerEventArgs addSeverArgs = new AddServerEventArgs();
-                addSeverArgs.ServerObject = _so;
+                AddServerEventArgs addServerArgs = new AddServerEventArgs();
+                addServerArgs.ServerObject = _so;
 
                 // The thread is stored so Abort can stop a handler that is still running.
                 _afterConnectThread = new Thread(AfterServerConnected);
                 _afterConnectThread.IsBackground = true;
-                _afterConnectThread.Start(addSeverArgs);
+                _afterConnectThread.Start(addServerArgs);
             }
         }
 
@@ -246,15 +246,15 @@ namespace SQLDecryptor.Helpers
         {
             // Log the error that has occurred
             EventLogHelper.LogException(e, EventLogEntryType.Error);
-            AddServerEventArgs addSeverArgs = new AddServerEventArgs();
-            addSeverArgs.ConnectionError = e;
-            addSeverArgs.ServerObject = _so;
+            AddServerEventArgs addServerArgs = new AddServerEventArgs();
+            addServerArgs.ConnectionError = e;
+            addServerArgs.ServerObject = _so;
 
             // We're done working
             // The handler is copied first, because Abort may clear the field at any moment.
             AddServerEventHandler onServerException = _onServerException;
             if (!_isAborted && onServerException != null)
-                onServerException(sender, addSeverArgs);
+                onServerException(sender, addServerArgs);
             
             // IsWorking turns false whether or not any handler ran.
             IsWorking = false;
@@ -263,14 +263,14 @@ namespace SQLDecryptor.Helpers
         /// <summary>
         /// Method to be passed to a parameterized ThreadStart.
         /// </summary>
-        /// <param name="addSeverArgs"></param>
-        private void AfterServerConnected(object addSeverArgs)
+        /// <param name="addServerArgs"></param>
+        private void AfterServerConnected(object addServerArgs)
         {
             // Fire the OnConnected event
             // The handler is copied first, because Abort may clear the field at any moment.
             AddServerEventHandler onServerConnected = _onServerConnected;
             if (!_isAborted && onServerConnected != null)
-                onServerConnected(null, addSeverArgs as AddServerEventArgs);
+                onServerConnected(null, addServerArgs as AddServerEventArgs);
 
             // We're done working 
             IsWorking = false;

@@ -161,14 +161,12 @@ namespace SQLDecryptor.Helpers
 		/// </summary>
 		public static string AppendExtensionToFile(string fileName, string extension)
 		{
-			int rtfFileIndex = -1;
-			rtfFileIndex = fileName.LastIndexOf(".rtf");
+			int rtfFileIndex = fileName.LastIndexOf(".rtf");
 
 			if(rtfFileIndex > -1 && rtfFileIndex + 4 == fileName.Length)
 				fileName = fileName.Remove(rtfFileIndex);
 
-			int sqlFileIndex = -1;
-			sqlFileIndex = fileName.LastIndexOf(".sql");
+			int sqlFileIndex = fileName.LastIndexOf(".sql");
 
 			if(sqlFileIndex > -1 && sqlFileIndex + 4 == fileName.Length)
 				fileName = fileName.Remove(sqlFileIndex);

@@ -53,7 +53,7 @@ namespace SQLDecryptor.Helpers
         public static void SerializeServers(List<ServerObject> servers)
         {
             Stream pStream = null;
-            SerializedServer[] sArray = new SerializedServer[servers.Count];
+            SerializedServer[] serializedServers = new SerializedServer[servers.Count];
 
             BinaryFormatter binaryFormatter = new BinaryFormatter();
             binaryFormatter.Context = new StreamingContext(StreamingContextStates.File);
@@ -65,15 +65,15 @@ namespace SQLDecryptor.Helpers
                 int i = 0;
                 foreach (ServerObject so in servers)
                 {
-                    sArray[i] = new SerializedServer();
-                    sArray[i].SqlVersionType = so.SqlVersionType;
-                    sArray[i].Data = EncryptObject(so.ObjectName + "|" + so.UserName + "|" + so.Password);
-                    sArray[i].InstanceName = so.InstanceName;
+                    serializedServers[i] = new SerializedServer();
+                    serializedServers[i].SqlVersionType = so.SqlVersionType;
+                    serializedServers[i].Data = EncryptObject(so.ObjectName + "|" + so.UserName + "|" + so.Password);
+                    serializedServers[i].InstanceName = so.InstanceName;
 
                     i++;
                 }
 
-                binaryFormatter.Serialize(pStream, sArray);
+                binaryFormatter.Serialize(pStream, serializedServers);
             }
             catch (Exception ex)
             {
@@ -103,10 +103,10 @@ namespace SQLDecryptor.Helpers
             {
                 pStream = new FileStream(FileHelper.ExecutablePath + "\\SqlDecryptor.sdf", FileMode.Open, FileAccess.Read, FileShare.None);
 
-                SerializedServer[] o = (SerializedServer[])binaryFormatter.Deserialize(pStream);
+                SerializedServer[] serializedServers = (SerializedServer[])binaryFormatter.Deserialize(pStream);
 
 
-                foreach (SerializedServer ss in o)
+                foreach (SerializedServer ss in serializedServers)
                 {
                     string decryptedData = DecryptObject(ss.Data);
                     string[] data = decryptedData.Split(new char[] { '|' }, 3);

@@ -207,13 +207,13 @@ namespace SQLDecryptor.Helpers
                     }
                     else
                     {
-                        bool addNewTab2 = true;
-                        VSTabItem vsTabitem = _tabControl.TabItems[newIndex];
-                        if (vsTabitem != null)
+                        bool rebuildTab = true;
+                        VSTabItem existingTab = _tabControl.TabItems[newIndex];
+                        if (existingTab != null)
                         {
-                            if (vsTabitem.Controls.Count > 0)
+                            if (existingTab.Controls.Count > 0)
                             {
-                                RichTextBoxEx rtb = vsTabitem.Controls[0] as RichTextBoxEx;
+                                RichTextBoxEx rtb = existingTab.Controls[0] as RichTextBoxEx;
                                 if (rtb != null)
                                 {
                                     if (rtb.Tag != null)
@@ -225,15 +225,15 @@ namespace SQLDecryptor.Helpers
                                         Guid rtbguid = (Guid)rtb.Tag;
                                         if (rtbguid == encObj.DecryptionHash)
                                         {
-                                            _tabControl.SelectedTab = vsTabitem;
-                                            addNewTab2 = false;
+                                            _tabControl.SelectedTab = existingTab;
+                                            rebuildTab = false;
                                         }
                                     }
                                 }
                             }
                         }
 
-                        if (addNewTab2)
+                        if (rebuildTab)
                         {
                             vsTabItem = BuildNewTab(encObj);
                             // Keeps the replaced tab's visibility so refreshing an object does not
@@ -264,9 +264,8 @@ namespace SQLDecryptor.Helpers
             rtb.WordWrap = ConfigurationHelper.WrapDecryptorText;
             rtb.Dock = DockStyle.Fill;
             rtb.BorderStyle = BorderStyle.None;
-            // The Guid copy of the hash lets ProcessItem detect whether reopened text differs from
-            // what is shown.
-            rtb.Tag = new Guid(encObj.DecryptionHash.ToString());
+            // The hash lets ProcessItem detect whether reopened text differs from what is shown.
+            rtb.Tag = encObj.DecryptionHash;
 
             //Create Tab
             VSTabItem vsTabItem = new VSTabItem();
