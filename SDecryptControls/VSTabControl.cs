@@ -272,7 +272,7 @@ namespace SDecryptControls
 
 
             textRect.X = textRect.X - 8 + (rect.Width / 2 - size.Width / 2);
-            textRect.Width = (float)rect.Width - (textRect.Left - rect.Left) - 4;
+            textRect.Width = rect.Width - (textRect.Left - rect.Left) - 4;
             textRect.Height = size.Height + (f.Size / 2);
 
             if (index == selectedIndex)
@@ -1101,8 +1101,6 @@ namespace SDecryptControls
                                 new Point(this.Width - 1, this.Height - 1),
                                 new Point(this.Width - 1, _headerRect.Bottom));
 
-            int c = 0;
-
             for (int i = 0; i < this.TabItems.Count; i++)
             {
                 VSTabItem vsTabItem = this.TabItems[i];
@@ -1115,7 +1113,7 @@ namespace SDecryptControls
                     RectangleF rect = vsTabItem.Draw(e.Graphics,
                                         new PointF(left, 2),
                                         this.BorderColor,
-                                        c,
+                                        i,
                                         this.TabItems.IndexOf(this._selectedTab));
 
                     left += rect.Width;
@@ -1124,8 +1122,6 @@ namespace SDecryptControls
                 {
                     vsTabItem.Visible = false;
                 }
-
-                c++;
             }
 
             // The area behind the glyph and X is filled again to cover any header that overflowed,

@@ -10,8 +10,8 @@ namespace SDecryptHT.Objects
     public class RootObject
         : IDecryptObject, IInfoObject
     {
-        private string _databaseName = null;
-        private string _databaseID = null;
+        private string _objectName = null;
+        private string _objectID = null;
         private Boolean _userHasAccess = false;
         private Enums.DecryptObjectType _objectType;
         private IDecryptObject _parentObject = null;
@@ -21,9 +21,8 @@ namespace SDecryptHT.Objects
         private String _hyperlink = null;
 
         /// <summary>
-        /// Access starts true here despite the false field initialiser. ObjectName and ObjectID
-        /// hold the database's name and identifier. InformationType is left at its enum's zero
-        /// value.
+        /// Access starts true here despite the false field initialiser. InformationType is left at
+        /// its enum's zero value.
         /// </summary>
         public RootObject() : base()
         {
@@ -39,13 +38,13 @@ namespace SDecryptHT.Objects
         }
         public String ObjectName
         {
-            get { return this._databaseName; }
-            set { this._databaseName = value; }
+            get { return this._objectName; }
+            set { this._objectName = value; }
         }
         public String ObjectID
         {
-            get { return this._databaseID; }
-            set { this._databaseID = value; }
+            get { return this._objectID; }
+            set { this._objectID = value; }
         }
         public Enums.DecryptObjectType ObjectType
         {
