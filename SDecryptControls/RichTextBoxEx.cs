@@ -171,7 +171,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         remove {pageScrollHandler = (PageScrollEventHandler) Delegate.Remove(pageScrollHandler, value);}
     }
 
-    // Public PageSrcoll-Eventhandler:
+    // Public PageScroll-Eventhandler:
     public event PageScrollEventHandler OnPageScroll
     {
         add { pageScrollHandler += value; }
@@ -182,7 +182,6 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
 
     #region Properties and fields
 
-    private PrintDocument printDocInternal;
     /// <summary>
     /// Fixed page layout used for on-screen page splitting, so page numbers do not depend on the
     /// installed printer.
@@ -215,7 +214,6 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         // already uses this font.
         this.Font = new System.Drawing.Font("Courier New", 9.75F, System.Drawing.FontStyle.Regular,
                                                        System.Drawing.GraphicsUnit.Point, (Byte)(0));
-        printDocInternal = new PrintDocument();
         // ppa must exist before PreloadPageStruct, which measures pages against it.
         SetNullPageEvents();
         PreloadPageStruct();
@@ -508,9 +506,9 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         rc.right = HundredthInchToTwips(e.MarginBounds.Right + 30);
 
         STRUCT_RECT rcPage;
-        rcPage.top = HundredthInchToTwips(e.PageBounds.Top); ;
+        rcPage.top = HundredthInchToTwips(e.PageBounds.Top);
         rcPage.bottom = HundredthInchToTwips(e.PageBounds.Bottom);
-        rcPage.left = HundredthInchToTwips(e.PageBounds.Left); ;
+        rcPage.left = HundredthInchToTwips(e.PageBounds.Left);
         rcPage.right = HundredthInchToTwips(e.PageBounds.Right);
 
         // The same device context is used for drawing and for layout, and it must be released
@@ -679,9 +677,9 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         rc.right = HundredthInchToTwips(e.MarginBounds.Right + 30);
 
         STRUCT_RECT rcPage;
-        rcPage.top = HundredthInchToTwips(e.PageBounds.Top); ;
+        rcPage.top = HundredthInchToTwips(e.PageBounds.Top);
         rcPage.bottom = HundredthInchToTwips(e.PageBounds.Bottom);
-        rcPage.left = HundredthInchToTwips(e.PageBounds.Left); ;
+        rcPage.left = HundredthInchToTwips(e.PageBounds.Left);
         rcPage.right = HundredthInchToTwips(e.PageBounds.Right);
 
         // Always measures with wParam 0; the measureOnly argument is not used.

@@ -1142,7 +1142,7 @@ namespace SDecryptControls
                 Rectangle rect = _glyphRect;
                 rect.Width -= 1;
                 rect.Height -= 2;
-                Color brushColor = System.Drawing.SystemColors.GradientInactiveCaption; ;
+                Color brushColor = System.Drawing.SystemColors.GradientInactiveCaption;
 
                 e.Graphics.FillRectangle(new SolidBrush(brushColor), rect);
                 e.Graphics.DrawRectangle(System.Drawing.SystemPens.Highlight, rect);
@@ -1182,7 +1182,7 @@ namespace SDecryptControls
                 Rectangle rect = _xRect;
                 rect.Width -= 1;
                 rect.Height -= 2;
-                Color brushColor = System.Drawing.SystemColors.GradientInactiveCaption; ;
+                Color brushColor = System.Drawing.SystemColors.GradientInactiveCaption;
 
                 e.Graphics.FillRectangle(new SolidBrush(brushColor),rect);
                 e.Graphics.DrawRectangle(System.Drawing.SystemPens.Highlight, rect);
