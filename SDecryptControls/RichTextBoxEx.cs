@@ -92,7 +92,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     /// <summary>
     /// One page of the preloaded layout, from start to end character index, numbered from 1.
     /// </summary>
-    private struct pStructALItem
+    private struct PageRange
     {
         public int start;
         public int end;
@@ -186,7 +186,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     /// Fixed page layout used for on-screen page splitting, so page numbers do not depend on the
     /// installed printer.
     /// </summary>
-    PrintPageEventArgs ppa;
+    PrintPageEventArgs layoutPageArgs;
     private int m_nFirstCharOnPage = 0;
     private int m_CurrPage = 0;
     public bool PrintFooter = false;
@@ -196,7 +196,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     /// Filled by PreloadPageStruct and read by GetCurrentPage, which returns 0 for a position
     /// outside every stored range.
     /// </summary>
-    private System.Collections.ArrayList pStructAL;
+    private System.Collections.ArrayList pageRanges;
     private int totalPages = 0;
     private int currentPage = 0;
     private int currentScrollPos = 0;
@@ -214,7 +214,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         // already uses this font.
         this.Font = new System.Drawing.Font("Courier New", 9.75F, System.Drawing.FontStyle.Regular,
                                                        System.Drawing.GraphicsUnit.Point, (Byte)(0));
-        // ppa must exist before PreloadPageStruct, which measures pages against it.
+        // layoutPageArgs must exist before PreloadPageStruct, which measures pages against it.
         SetNullPageEvents();
         PreloadPageStruct();
     }
@@ -280,7 +280,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         // each side.
         System.Drawing.Rectangle RectMarginBounds = new System.Drawing.Rectangle(100, 100, 750, 1000);
         System.Drawing.Rectangle RectPageBounds = new System.Drawing.Rectangle(0, 0, 850, 1100);
-        ppa = new PrintPageEventArgs(System.Drawing.Graphics.FromImage(
+        layoutPageArgs = new PrintPageEventArgs(System.Drawing.Graphics.FromImage(
             new System.Drawing.Bitmap(750, 1000)), RectMarginBounds, RectPageBounds, TempPageSettings);
     }
 
@@ -495,7 +495,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         // The end of the range is measured against the fixed on-screen layout, not the printer
         // page, so printed and shown page breaks match; the charTo limit passed in here is used
         // only for that measurement.
-        cr.cpMax = FormatRangeInternal(true, ppa, charFrom, charTo);
+        cr.cpMax = FormatRangeInternal(true, layoutPageArgs, charFrom, charTo);
 
         STRUCT_RECT rc;
         // x=1.5 rule = 60 + 30 margin right
@@ -634,7 +634,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         // This local hides the field of the same name, so the field is not changed here.
         int totalPages = 0;
 
-        pStructAL = new System.Collections.ArrayList();
+        pageRanges = new System.Collections.ArrayList();
 
 
         // Each pass records one page from the previous end to the new end, so neighbouring pages
@@ -642,15 +642,15 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         do
         {
             nOldLen = nTotalLen;
-            nTotalLen = FormatRangeInternal(true, ppa, nTotalLen, this.TextLength);
+            nTotalLen = FormatRangeInternal(true, layoutPageArgs, nTotalLen, this.TextLength);
             totalPages += 1;
 
-            pStructALItem p = new pStructALItem();
+            PageRange p = new PageRange();
             p.start = nOldLen;
             p.end = nTotalLen;
             p.pageNum = totalPages;
             
-            pStructAL.Add(p);
+            pageRanges.Add(p);
         } while (nTotalLen < this.TextLength);
 
         FormatRangeDone();
@@ -728,7 +728,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         {
             do
             {
-                nTotalLen = FormatRangeInternal(true, ppa, nTotalLen, this.TextLength);
+                nTotalLen = FormatRangeInternal(true, layoutPageArgs, nTotalLen, this.TextLength);
                 totalPages += 1;
             } while (nTotalLen < this.TextLength);
 
@@ -761,14 +761,14 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     public int GetCurrentPage(int charPos)
     {
         int ret = 0;
-        for (int i = 0; i < this.pStructAL.Count; i++)
+        for (int i = 0; i < this.pageRanges.Count; i++)
         {
-            pStructALItem p;
+            PageRange p;
 
-            p = (pStructALItem)pStructAL[i];
+            p = (PageRange)pageRanges[i];
             // Pages share an edge index, which is the first character of the later page; only the
             // last page also holds its end.
-            if (charPos >= p.start && (charPos < p.end || i == this.pStructAL.Count - 1))
+            if (charPos >= p.start && (charPos < p.end || i == this.pageRanges.Count - 1))
             {
                 ret = p.pageNum;
                 break;
