@@ -121,7 +121,7 @@ namespace SDecryptControls
         /// <summary>
         /// Dispose helper method
         /// </summary>
-        /// <param name="disposing">indicates whether managed or unmanaged resources are being destowed</param>
+        /// <param name="disposing">indicates whether managed or unmanaged resources are being destroyed</param>
         protected virtual void Dispose( bool disposing )
         {
             // The tooltip window is destroyed once only; the finalizer runs this path too, so
@@ -225,7 +225,7 @@ namespace SDecryptControls
         }
 
         /// <summary>
-        /// Gets and sets an icon to display to dhe left of Title text
+        /// Gets and sets an icon to display to the left of Title text
         /// </summary>
         public TooltipIcon TitleIcon
         {

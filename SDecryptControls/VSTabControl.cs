@@ -942,7 +942,7 @@ namespace SDecryptControls
             // Check for left click
             if (e.Button == System.Windows.Forms.MouseButtons.Left)
             {
-                // Check to see if the glpyh is clicked
+                // Check to see if the glyph is clicked
                 if (_glyphRect.Contains(e.Location))
                 {
                     checkTabHit = false;
@@ -1158,7 +1158,7 @@ namespace SDecryptControls
                 _tooltip.SetToolTip(this, "Active Files");
             }
 
-            // Draw the glpyh
+            // Draw the glyph
             Pen glyphPen = new Pen(System.Drawing.Color.Black, 2);
             e.Graphics.DrawLine(glyphPen,
                            new Point(_glyphRect.Left + _glyphRect.Width / 3 - 2,

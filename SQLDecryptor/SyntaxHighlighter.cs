@@ -2271,7 +2271,7 @@ namespace SQLDecryptor {
     /// <param name="text">Text to highlight</param>
     public byte[] HighlightText(string text) {
 
-      // Write the RTF header & defult color
+      // Write the RTF header & default color
       MemoryStream memStream = new MemoryStream();
       // The header fixes the colour table that HighlightPortion depends on. The leading ";" makes
       // index 0 the default colour, so the entries are: \cf1 red, \cf2 blue, \cf3 black, \cf4

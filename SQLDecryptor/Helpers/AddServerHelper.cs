@@ -154,7 +154,7 @@ namespace SQLDecryptor.Helpers
             // Initialize a new server object
             _so = new ServerObject(_serverName, _userName, _password);
 
-            // Connect the server on a background thead
+            // Connect the server on a background thread
             _connectThread = new Thread(DoConnection);
             // The connect thread uses a single-threaded apartment, which code that needs STA (such
             // as COM or UI components) requires. Background threads also end with the process
