@@ -313,21 +313,19 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
         // Print a document
         //--------------------
         // Handlers are added to the caller's document, and taken off again once it has printed.
-        PrintDocument pd = pDocument;
-        
-        pd.BeginPrint += new PrintEventHandler(this.printDoc_BeginPrint);
-        pd.PrintPage += new PrintPageEventHandler(this.printDoc_PrintPage);
-        pd.EndPrint += new PrintEventHandler(this.printDoc_EndPrint);
+        pDocument.BeginPrint += new PrintEventHandler(this.printDoc_BeginPrint);
+        pDocument.PrintPage += new PrintPageEventHandler(this.printDoc_PrintPage);
+        pDocument.EndPrint += new PrintEventHandler(this.printDoc_EndPrint);
 
         try
         {
-            pd.Print();
+            pDocument.Print();
         }
         finally
         {
-            pd.BeginPrint -= new PrintEventHandler(this.printDoc_BeginPrint);
-            pd.PrintPage -= new PrintPageEventHandler(this.printDoc_PrintPage);
-            pd.EndPrint -= new PrintEventHandler(this.printDoc_EndPrint);
+            pDocument.BeginPrint -= new PrintEventHandler(this.printDoc_BeginPrint);
+            pDocument.PrintPage -= new PrintPageEventHandler(this.printDoc_PrintPage);
+            pDocument.EndPrint -= new PrintEventHandler(this.printDoc_EndPrint);
         }
     }
 
