@@ -291,7 +291,7 @@ public class RichTextBoxEx : System.Windows.Forms.RichTextBox
     {
         // One inch is 1440 twips, so one hundredth of an inch is 14.4 twips; for example 100
         // becomes 1440. The cast drops any fraction.
-        return (int)((n) * (14.4));
+        return (int)(n * 14.4);
     }
 
     //-----------------
